@@ -1,0 +1,6 @@
+namespace App.Enums
+{
+    public enum EnumErrors {
+        NETWORK
+    }
+}

@@ -1,0 +1,9 @@
+namespace App.Enums
+{
+    public enum EnumScreens {
+        LOGIN,
+        EVENT,
+        SET,
+        IMAGES
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Enums
+{
+    public enum EnumSortBy {
+        NAME,
+        DATE
+    }
+}

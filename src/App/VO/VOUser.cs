@@ -1,0 +1,8 @@
+namespace App.VO
+{
+    public class VOUser
+    {
+        public string username;
+        public string password;
+    }
+}
