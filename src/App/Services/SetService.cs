@@ -8,7 +8,6 @@ using App.VO;
 using App.Enums;
 using MEC;
 using App.Scripts.Alert;
-using UnityEngine.SocialPlatforms.Impl;
 using UIWidgets;
 using Newtonsoft.Json.Linq;
 
