@@ -252,8 +252,8 @@ namespace App.Scenes.Home.Images
             openFileWatcher = true;
             watcher = new FileSystemWatcher(inputFolder.text);
 
-            /* Watch for changes in LastAccess and LastWrite times. */
-            watcher.NotifyFilter = NotifyFilters.LastAccess | NotifyFilters.LastWrite;   
+            /* Watch for new file names (Created is raised for them), LastAccess and LastWrite times. */
+            watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastAccess | NotifyFilters.LastWrite;   
             
             watcher.Filter = "*.*";
 
