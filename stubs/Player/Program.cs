@@ -120,14 +120,15 @@ namespace Player
         }
 
         /// <summary>
-        /// Runs frames until no web request has been in flight for a few frames, then prints the
-        /// screen, followed by an empty line.
+        /// Runs frames until no web request has been sent or in flight for a few frames, then
+        /// prints the screen, followed by an empty line.
         /// </summary>
         static void Settle()
         {
-            for (int quiet = 0; Engine.IsRunning && quiet < 5; quiet = Engine.RequestInFlight ? 0 : quiet + 1)
+            for (int quiet = 0, sent = -1; Engine.IsRunning && quiet < 5; sent = Engine.RequestsSent)
             {
                 Frame();
+                quiet = Engine.RequestInFlight || Engine.RequestsSent != sent ? 0 : quiet + 1;
             }
             if (!Engine.IsRunning)
             {

@@ -17,12 +17,18 @@ namespace UnityEngine
         internal static string pendingScene;
         internal static bool building;
         internal static int requestsInFlight;
+        internal static int requestsSent;
 
         public static bool IsRunning { get; private set; }
 
         public static bool RequestInFlight
         {
             get { return requestsInFlight > 0; }
+        }
+
+        public static int RequestsSent
+        {
+            get { return requestsSent; }
         }
 
         public static IReadOnlyList<GameObject> Roots

@@ -52,6 +52,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
+            Engine.requestsSent++;
             Interlocked.Increment(ref Engine.requestsInFlight);
             return new UnityWebRequestAsyncOperation(Send());
         }
