@@ -50,11 +50,7 @@ namespace App.Tests
         /// </summary>
         string Server(params string[] settings)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            string origin = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
+            string origin = FreeOrigin();
             Process server = Start("GalleryServer.dll", settings.Concat(new[] { "--urls", origin }).ToArray(), origin);
             server.OutputDataReceived += delegate { };
             server.BeginOutputReadLine();
@@ -70,6 +66,15 @@ namespace App.Tests
                     Thread.Sleep(200);
                 }
             }
+        }
+
+        static string FreeOrigin()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string origin = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return origin;
         }
 
         static string[] Titles(string screen)
@@ -246,12 +251,7 @@ namespace App.Tests
         [Fact]
         public void NoServerIsANetworkError()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            string closed = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            var player = new Player(this, closed);
+            var player = new Player(this, FreeOrigin());
             Assert.Contains("AlertOK\n        Message: Network Error. Try Again!", player.LogIn());
         }
 
