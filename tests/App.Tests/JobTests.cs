@@ -93,9 +93,14 @@ namespace App.Tests
                 Screen = ReadScreen();
             }
 
-            public bool Exited
+            /// <summary>
+            /// Closes the window, confirms the question, and tells whether the player ended.
+            /// </summary>
+            public bool Quit()
             {
-                get { return process.WaitForExit(10000); }
+                Send("quit");
+                Send("click OK");
+                return process.WaitForExit(10000);
             }
 
             /// <summary>
@@ -160,9 +165,7 @@ namespace App.Tests
             string origin = Server();
             var player = new Player(this, origin);
             player.LogIn();
-            player.Send("quit");
-            player.Send("click OK");
-            Assert.True(player.Exited);
+            Assert.True(player.Quit());
 
             string screen = new Player(this, origin).Screen;
             Assert.Contains("  Events\n", screen);
@@ -265,8 +268,7 @@ namespace App.Tests
             Assert.Contains("      BuildIcon\n", screen);
             Assert.Contains("OpenURL https://downloads.gallery.example/uploader/1.1.0\n", player.Send("click ToastOK"));
             Assert.Contains("Message: New Update is available.", player.Send("click BuildIcon"));
-            player.Send("quit");
-            player.Send("click OK");
+            player.Quit();
 
             screen = new Player(this, origin).Screen;
             Assert.Contains("      BuildIcon\n", screen);
@@ -287,9 +289,7 @@ namespace App.Tests
             Assert.Contains("  Events\n", player.Send("click Back"));
             Assert.Contains("Are you sure you want to Logout?", player.Send("click Logout"));
             Assert.Contains("  Login\n", player.Send("click OK"));
-            player.Send("quit");
-            player.Send("click OK");
-            Assert.True(player.Exited);
+            Assert.True(player.Quit());
 
             Assert.Contains("  Login\n", new Player(this, origin).Screen);
         }
@@ -300,9 +300,7 @@ namespace App.Tests
             var player = new Player(this, Server());
             Assert.Contains("Are you sure you want to exit?", player.Send("quit"));
             Assert.DoesNotContain("exit", player.Send("click Cancel"));
-            player.Send("quit");
-            player.Send("click OK");
-            Assert.True(player.Exited);
+            Assert.True(player.Quit());
         }
 
         [Fact]
