@@ -221,6 +221,8 @@ namespace App.Tests
             File.Copy(Path.Combine(folder, "fresh.jpg"), Path.Combine(folder, "later.gif"));
             Assert.Contains("Progress 3/3", player.Send("wait 4"));
             Assert.Contains(Photos(origin), p => (string)p["filename_original"] == "later.gif");
+            File.Copy(Path.Combine(folder, "fresh.jpg"), Path.Combine(folder, "last.png"));
+            Assert.Contains("Progress 4/4", player.Send("wait 4"));
 
             Assert.Contains("Are you sure you want to cancel uploading?", player.Send("click CancelUpload"));
             screen = player.Send("click OK");

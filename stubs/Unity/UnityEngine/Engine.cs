@@ -2,10 +2,12 @@
 // built by the host's builders, coroutines (Unity's and MEC's) and Update run in each frame.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -18,6 +20,8 @@ namespace UnityEngine
         internal static bool building;
         internal static int requestsInFlight;
         internal static int requestsSent;
+        internal static Thread mainThread;
+        static readonly MainThreadContext context = new MainThreadContext();
 
         public static bool IsRunning { get; private set; }
 
@@ -48,6 +52,8 @@ namespace UnityEngine
         {
             Application.version = version;
             IsRunning = true;
+            mainThread = Thread.CurrentThread;
+            SynchronizationContext.SetSynchronizationContext(context);
             foreach (MethodInfo method in app.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
             {
                 if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)))
@@ -61,6 +67,7 @@ namespace UnityEngine
         {
             Time.NextFrame();
             Input.NextFrame();
+            context.RunPosted();
 
             if (pendingScene != null)
             {
@@ -119,6 +126,27 @@ namespace UnityEngine
             foreach (GameObject root in roots.ToArray())
             {
                 root.Refresh();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The main thread's context: what other threads post to it runs at the start of the next frame.
+    /// </summary>
+    internal sealed class MainThreadContext : SynchronizationContext
+    {
+        readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+
+        public override void Post(SendOrPostCallback callback, object state)
+        {
+            posted.Enqueue(() => callback(state));
+        }
+
+        internal void RunPosted()
+        {
+            while (posted.TryDequeue(out Action action))
+            {
+                action();
             }
         }
     }

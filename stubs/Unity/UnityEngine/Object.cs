@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -88,6 +89,10 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (Engine.mainThread != null && Thread.CurrentThread != Engine.mainThread)
+            {
+                throw new InvalidOperationException("SetActive can only be called from the main thread.");
+            }
             self = value;
             Refresh();
         }

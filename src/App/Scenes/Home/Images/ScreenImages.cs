@@ -15,6 +15,7 @@ using UnityEngine.UI;
 using App.Services;
 using App.Managers;
 using System.IO;
+using System.Threading;
 
 namespace App.Scenes.Home.Images
 {
@@ -178,7 +179,7 @@ namespace App.Scenes.Home.Images
                         }
                     }
 
-                    UpdateTotalImageCount(totalImageCount + 1);
+                    UpdateTotalImageCount(storedImages.Count);
                     UpdateUploadCount(uploadCount + 1);
                     UpdateProgress();
                     finalFiles.RemoveAt(0);
@@ -250,6 +251,7 @@ namespace App.Scenes.Home.Images
         void RunFileWatcher()
         {
             openFileWatcher = true;
+            mainThread = SynchronizationContext.Current;
             watcher = new FileSystemWatcher(inputFolder.text);
 
             /* Watch for new file names (Created is raised for them), LastAccess and LastWrite times. */
@@ -258,7 +260,7 @@ namespace App.Scenes.Home.Images
             watcher.Filter = "*.*";
 
             // Add event handlers.
-            watcher.Created += new FileSystemEventHandler(OnChanged);
+            watcher.Created += new FileSystemEventHandler(OnCreated);
             
 
             // Begin watching.
@@ -271,12 +273,21 @@ namespace App.Scenes.Home.Images
 
             watcher.EnableRaisingEvents = false;
 
-            watcher.Created -= new FileSystemEventHandler(OnChanged);
+            watcher.Created -= new FileSystemEventHandler(OnCreated);
 
+            watcher.Dispose();
             watcher = null;
         }
 
         FileSystemWatcher watcher;
+        SynchronizationContext mainThread;
+
+        // Raised on the watcher's thread: the file is handed to the main thread, which owns the
+        // upload list and the UI.
+        private void OnCreated(object source, FileSystemEventArgs e)
+        {
+            mainThread.Post(delegate { OnChanged(source, e); }, null);
+        }
 
         // Define the event handlers.
         private void OnChanged(object source, FileSystemEventArgs e)
