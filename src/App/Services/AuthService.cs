@@ -39,17 +39,19 @@ namespace App.Services
                 }
                 else
                 {
+                    VOAuth auth;
                     try
                     {
-                        VOAuth auth = JsonConvert.DeserializeObject<VOAuth>(www.downloadHandler.text);
-                        handler(null, auth);
+                        auth = JsonConvert.DeserializeObject<VOAuth>(www.downloadHandler.text);
                     }
                     catch
                     {
                         // Reached when a successful response's body does not deserialize into
                         // VOAuth.
                         handler("Invalid Username or Password.", null);
+                        yield break;
                     }
+                    handler(null, auth);
                 }
             }
         }

@@ -16,11 +16,12 @@ namespace App.Services
 
         /// <summary>
         /// A body that fails to parse as an object with a data array counts as an expired token:
-        /// the tokens are refreshed and the request sent again.
+        /// the tokens are refreshed and the request sent again, once.
         /// </summary>
-        public static IEnumerator<float> GetEvents(Action<VOError, VOEvent[]> handler)
+        public static IEnumerator<float> GetEvents(Action<VOError, VOEvent[]> handler, bool refreshed = false)
         {
             bool tokenExpired = false;
+            VOEvent[] events = null;
 
             using (UnityWebRequest www = UnityWebRequest.Get(URL_EVENTS))
             {
@@ -40,8 +41,7 @@ namespace App.Services
                     try
                     {
                         JObject json = JsonConvert.DeserializeObject<JObject>(www.downloadHandler.text);
-                        VOEvent[] events = json["data"].ToObject<VOEvent[]>();
-                        handler(null, events);
+                        events = json["data"].ToObject<VOEvent[]>();
                     }
                     catch
                     {
@@ -49,7 +49,7 @@ namespace App.Services
                         tokenExpired = true;
                     }
 
-                    if (tokenExpired)
+                    if (tokenExpired && !refreshed)
                     {
                         yield return Timing.WaitUntilDone(AuthService.RequestRefresh());
 
@@ -63,8 +63,17 @@ namespace App.Services
                         {
                             // Runs inside the using block; this request is disposed only after the
                             // retry ends.
-                            yield return Timing.WaitUntilDone(GetEvents(handler));
+                            yield return Timing.WaitUntilDone(GetEvents(handler, true));
                         }
+                    }
+                    else if (tokenExpired)
+                    {
+                        // The body did not parse with refreshed tokens either.
+                        handler(new VOError() { msg = "Network Error. Try Again!", type = Enums.EnumErrors.NETWORK }, null);
+                    }
+                    else
+                    {
+                        handler(null, events);
                     }
                 }
             }

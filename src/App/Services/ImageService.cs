@@ -65,11 +65,12 @@ namespace App.Services
         #region CORE
         /// <summary>
         /// Handler gets an error or the images. A body that does not parse as an object with a data
-        /// array is taken as an expired token.
+        /// array is taken as an expired token, once.
         /// </summary>
-        public static IEnumerator<float> GetImages(string eventId, string setId, Action<VOError, VOImage[]> handler)
+        public static IEnumerator<float> GetImages(string eventId, string setId, Action<VOError, VOImage[]> handler, bool refreshed = false)
         {
             bool tokenExpired = false;
+            VOImage[] Images = null;
             const string URL_FORMAT = EventService.URL_EVENTS + "/{0}" + "/sets" + "/{1}" + "/photos";
             // For example, event e1 and set s2 give URL_EVENTS/e1/sets/s2/photos.
             string url = string.Format(URL_FORMAT, eventId, setId);
@@ -90,8 +91,7 @@ namespace App.Services
                     try
                     {
                         JObject json = JsonConvert.DeserializeObject<JObject>(www.downloadHandler.text);
-                        VOImage[] Images = json["data"].ToObject<VOImage[]>();
-                        handler(null, Images);
+                        Images = json["data"].ToObject<VOImage[]>();
                     }
                     catch
                     {
@@ -101,7 +101,7 @@ namespace App.Services
 
                 // Handled outside the try because yield return is not allowed in a try block that
                 // has a catch clause.
-                if (tokenExpired)
+                if (tokenExpired && !refreshed)
                 {
                     yield return Timing.WaitUntilDone(AuthService.RequestRefresh());
 
@@ -112,8 +112,17 @@ namespace App.Services
                     }
                     else
                     {
-                        yield return Timing.WaitUntilDone(GetImages(eventId, setId, handler));
+                        yield return Timing.WaitUntilDone(GetImages(eventId, setId, handler, true));
                     }
+                }
+                else if (tokenExpired)
+                {
+                    // The body did not parse with refreshed tokens either.
+                    handler(GetNetWorkError(), null);
+                }
+                else
+                {
+                    handler(null, Images);
                 }
             }
         }
@@ -122,9 +131,10 @@ namespace App.Services
         /// The whole file is read into memory first; a missing or locked file throws here before
         /// the handler is called.
         /// </summary>
-        public static IEnumerator<float> UploadPhoto(string eventId, string setId, FileInfo file, Action<VOError, VOImage> handler)
+        public static IEnumerator<float> UploadPhoto(string eventId, string setId, FileInfo file, Action<VOError, VOImage> handler, bool refreshed = false)
         {
             bool tokenExpired = false;
+            VOImage uploaded = null;
             const string URL_FORMAT = EventService.URL_EVENTS + "/{0}" + "/sets" + "/{1}" + "/photos";
             string url = string.Format(URL_FORMAT, eventId, setId);
             byte[] bytes = File.ReadAllBytes(file.FullName);
@@ -147,8 +157,7 @@ namespace App.Services
                     try
                     {
                         JObject json = JsonConvert.DeserializeObject<JObject>(www.downloadHandler.text);
-                        VOImage uploaded = json["data"].ToObject<VOImage>();
-                        handler(null, uploaded);
+                        uploaded = json["data"].ToObject<VOImage>();
                     }
                     catch
                     {
@@ -157,7 +166,7 @@ namespace App.Services
                     }
                 }
 
-                if (tokenExpired)
+                if (tokenExpired && !refreshed)
                 {
                     yield return Timing.WaitUntilDone(AuthService.RequestRefresh());
 
@@ -169,8 +178,17 @@ namespace App.Services
                     else
                     {
                         // The retry reads the file again and builds a new form and request.
-                        yield return Timing.WaitUntilDone(UploadPhoto(eventId, setId, file, handler));
+                        yield return Timing.WaitUntilDone(UploadPhoto(eventId, setId, file, handler, true));
                     }
+                }
+                else if (tokenExpired)
+                {
+                    // The body did not parse with refreshed tokens either.
+                    handler(GetNetWorkError(), null);
+                }
+                else
+                {
+                    handler(null, uploaded);
                 }
             }
         }
@@ -179,9 +197,10 @@ namespace App.Services
         /// On success the handler also gets photoId so the caller can match the result to the photo
         /// it replaced; on error the id is null.
         /// </summary>
-        public static IEnumerator<float> ReplacePhoto(string eventId, string setId, string photoId, FileInfo file, Action<VOError, VOImage, string> handler)
+        public static IEnumerator<float> ReplacePhoto(string eventId, string setId, string photoId, FileInfo file, Action<VOError, VOImage, string> handler, bool refreshed = false)
         {
             bool tokenExpired = false;
+            VOImage uploaded = null;
             const string URL_FORMAT = EventService.URL_EVENTS + "/{0}" + "/sets" + "/{1}" + "/photos" + "/{2}";
             string url = string.Format(URL_FORMAT, eventId, setId, photoId);
             byte[] bytes = File.ReadAllBytes(file.FullName);
@@ -206,8 +225,7 @@ namespace App.Services
                     try
                     {
                         JObject json = JsonConvert.DeserializeObject<JObject>(www.downloadHandler.text);
-                        VOImage uploaded = json["data"].ToObject<VOImage>();
-                        handler(null, uploaded, photoId);
+                        uploaded = json["data"].ToObject<VOImage>();
                     }
                     catch
                     {
@@ -216,7 +234,7 @@ namespace App.Services
                     }
                 }
 
-                if (tokenExpired)
+                if (tokenExpired && !refreshed)
                 {
                     yield return Timing.WaitUntilDone(AuthService.RequestRefresh());
 
@@ -227,8 +245,17 @@ namespace App.Services
                     }
                     else
                     {
-                        yield return Timing.WaitUntilDone(ReplacePhoto(eventId, setId, photoId, file, handler));
+                        yield return Timing.WaitUntilDone(ReplacePhoto(eventId, setId, photoId, file, handler, true));
                     }
+                }
+                else if (tokenExpired)
+                {
+                    // The body did not parse with refreshed tokens either.
+                    handler(GetNetWorkError(), null, null);
+                }
+                else
+                {
+                    handler(null, uploaded, photoId);
                 }
             }
         }

@@ -15,9 +15,10 @@ namespace App.Services
 {
     public static class SetService
     {
-        public static IEnumerator<float> GetSets(string eventId, Action<VOError, VOSet[]> handler)
+        public static IEnumerator<float> GetSets(string eventId, Action<VOError, VOSet[]> handler, bool refreshed = false)
         {
             bool tokenExpired = false;
+            VOSet[] sets = null;
             using (UnityWebRequest www = UnityWebRequest.Get("https://app.uploadhost.example/api/events/" + eventId + "/sets"))
             {
                 www.SetRequestHeader("Authorization", DataManager.auth.TokenType + " " + DataManager.auth.AccessToken);
@@ -35,15 +36,14 @@ namespace App.Services
                     try
                     {
                         JObject json = JsonConvert.DeserializeObject<JObject>(www.downloadHandler.text);
-                        VOSet[] sets = json["data"].ToObject<VOSet[]>();
-                        handler(null, sets);
+                        sets = json["data"].ToObject<VOSet[]>();
                     }
                     catch
                     {
                         tokenExpired = true;
                     }
 
-                    if (tokenExpired)
+                    if (tokenExpired && !refreshed)
                     {
                         yield return Timing.WaitUntilDone(AuthService.RequestRefresh());
 
@@ -54,8 +54,17 @@ namespace App.Services
                         }
                         else
                         {
-                            yield return Timing.WaitUntilDone(SetService.GetSets(eventId, handler));
+                            yield return Timing.WaitUntilDone(SetService.GetSets(eventId, handler, true));
                         }
+                    }
+                    else if (tokenExpired)
+                    {
+                        // The body did not parse with refreshed tokens either.
+                        handler(new VOError { msg = "Network Error. Try Again!", type = EnumErrors.NETWORK }, null);
+                    }
+                    else
+                    {
+                        handler(null, sets);
                     }
                 }
             }
