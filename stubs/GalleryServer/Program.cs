@@ -59,7 +59,12 @@ app.MapPost("/api/auth/login", async (HttpRequest request) =>
     return known ? NewTokens(form["username"]) : Results.Unauthorized();
 });
 
-app.MapPost("/api/auth/logout", () => Results.Ok());
+// Ends the session of the access token that the request carries.
+app.MapPost("/api/auth/logout", (HttpRequest request) =>
+{
+    string header = request.Headers.Authorization.ToString();
+    return header.StartsWith("Bearer ") && accessTokens.TryRemove(header.Substring(7), out _) ? Results.Ok() : Results.Unauthorized();
+});
 
 app.MapPost("/api/auth/refresh", async (HttpRequest request) =>
 {

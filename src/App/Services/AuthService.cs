@@ -60,6 +60,7 @@ namespace App.Services
         {
             using (UnityWebRequest www = UnityWebRequest.Post(URL_LOGOUT, ""))
             {
+                www.SetRequestHeader("Authorization", DataManager.auth.TokenType + " " + DataManager.auth.AccessToken);
                 yield return www.SendWebRequest();
 
                 if (www.isNetworkError || www.isHttpError)
