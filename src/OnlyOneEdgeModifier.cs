@@ -41,6 +41,7 @@ public class OnlyOneEdgeModifier : ProceduralImageModifier
 		set
 		{
 			side = value;
+			_Graphic.SetVerticesDirty();
 		}
 	}
 

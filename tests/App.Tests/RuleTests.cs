@@ -37,7 +37,7 @@ namespace App.Tests
         {
             var rect = new Rect(0, 0, 200, 80);
             var gameObject = new GameObject();
-            gameObject.AddComponent<Image>();
+            Image image = gameObject.AddComponent<Image>();
 
             Assert.Equal(new Vector4(40, 40, 40, 40), gameObject.AddComponent<RoundModifier>().CalculateRadius(rect));
 
@@ -54,7 +54,9 @@ namespace App.Tests
             var expected = new[] { new Vector4(5, 5, 0, 0), new Vector4(0, 0, 5, 5), new Vector4(5, 0, 0, 5), new Vector4(0, 5, 5, 0), new Vector4(0, 0, 0, 0) };
             for (int side = 0; side < expected.Length; side++)
             {
+                image.verticesDirty = false;
                 edge.Side = (OnlyOneEdgeModifier.ProceduralImageEdge)side;
+                Assert.True(image.verticesDirty);
                 Assert.Equal(expected[side], edge.CalculateRadius(rect));
             }
 

@@ -29,7 +29,7 @@ namespace App.Managers
             }
             else
             {
-                Destroy(this);
+                Destroy(gameObject);
             }
         }
 
