@@ -21,12 +21,18 @@ IResult NewTokens(string username)
     return Results.Json(new { token_type = "Bearer", access_token = access, refresh_token = refresh });
 }
 
+// The access token that the request carries, or null.
+string BearerToken(HttpRequest request)
+{
+    string header = request.Headers.Authorization.ToString();
+    return header.StartsWith("Bearer ") ? header.Substring(7) : null;
+}
+
 // An unknown or expired token is answered with a body without data, as the service does.
 bool Authorized(HttpRequest request)
 {
-    string header = request.Headers.Authorization.ToString();
-    return header.StartsWith("Bearer ") && accessTokens.TryGetValue(header.Substring(7), out DateTime issued)
-        && DateTime.UtcNow - issued <= lifetime;
+    string token = BearerToken(request);
+    return token != null && accessTokens.TryGetValue(token, out DateTime issued) && DateTime.UtcNow - issued <= lifetime;
 }
 
 var unauthenticated = Results.Json(new { message = "Unauthenticated." });
@@ -62,8 +68,8 @@ app.MapPost("/api/auth/login", async (HttpRequest request) =>
 // Ends the session of the access token that the request carries.
 app.MapPost("/api/auth/logout", (HttpRequest request) =>
 {
-    string header = request.Headers.Authorization.ToString();
-    return header.StartsWith("Bearer ") && accessTokens.TryRemove(header.Substring(7), out _) ? Results.Ok() : Results.Unauthorized();
+    string token = BearerToken(request);
+    return token != null && accessTokens.TryRemove(token, out _) ? Results.Ok() : Results.Unauthorized();
 });
 
 app.MapPost("/api/auth/refresh", async (HttpRequest request) =>
