@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MEC;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,7 +20,7 @@ namespace App.Managers
                     for(float i = 1f; i >= 0; i -= Time.deltaTime)
                     {
                         image.color = new Color(1f, 1f, 1f, i);
-                        yield return float.NegativeInfinity;
+                        yield return Timing.WaitForOneFrame;
                     }
                 }
                 else
@@ -27,7 +28,7 @@ namespace App.Managers
                     for(float i = 0f; i <= 1f; i += Time.deltaTime)
                     {
                         image.color = new Color(1f, 1f, 1f, i);
-                        yield return float.NegativeInfinity;
+                        yield return Timing.WaitForOneFrame;
                     }
                 }
 

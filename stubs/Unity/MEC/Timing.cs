@@ -13,6 +13,8 @@ namespace MEC
 
     public static class Timing
     {
+        public const float WaitForOneFrame = float.NegativeInfinity;
+
         static Func<bool> wait;
 
         /// <summary>
