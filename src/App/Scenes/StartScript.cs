@@ -32,9 +32,9 @@ namespace App.Scenes
                 Destroy(this);
             }
 
-            PlayerPrefs.SetInt("max_toast_value", 3);
+            PlayerPrefs.SetInt(EnumFields.MAX_TOAST_VALUE, 3);
             PlayerPrefs.Save();
-            SceneManager.LoadScene("HomeScene");
+            SceneManager.LoadScene(EnumScenes.HOME);
         }
     }
 }

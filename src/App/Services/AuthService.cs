@@ -1,3 +1,4 @@
+using App.Enums;
 using App.Managers;
 using App.VO;
 using MEC;
@@ -22,9 +23,9 @@ namespace App.Services
         public static IEnumerator Login(string username, string password, Action<string, VOAuth> handler)
         {
             WWWForm form = new WWWForm();
-            form.AddField("grant_type", "password");
-            form.AddField("username", username);
-            form.AddField("password", password);
+            form.AddField(EnumFields.GRANT_TYPE, "password");
+            form.AddField(EnumFields.USERNAME, username);
+            form.AddField(EnumFields.PASSWORD, password);
 
             using (UnityWebRequest www = UnityWebRequest.Post(URL_LOGIN, form))
             {
@@ -82,7 +83,7 @@ namespace App.Services
             // reset that flag after waiting on this.
             WWWForm form = new WWWForm();
             // DataManager.auth must already hold a token pair from login.
-            form.AddField("refresh_token", DataManager.auth.RefreshToken);
+            form.AddField(EnumFields.REFRESH_TOKEN, DataManager.auth.RefreshToken);
 
             using (UnityWebRequest www = UnityWebRequest.Post(URL_REFRESH, form))
             {
@@ -99,8 +100,8 @@ namespace App.Services
 
                     // Tokens are written into the shared auth object, so the caller's retry sends
                     // the new access token.
-                    DataManager.auth.RefreshToken = oldAuth["refresh_token"].ToString();
-                    DataManager.auth.AccessToken = oldAuth["access_token"].ToString();
+                    DataManager.auth.RefreshToken = oldAuth[EnumFields.REFRESH_TOKEN].ToString();
+                    DataManager.auth.AccessToken = oldAuth[EnumFields.ACCESS_TOKEN].ToString();
                 }
             }
         }

@@ -31,8 +31,8 @@ namespace App.Scenes.Home.Events
                 buildIcon.SetActive(true);
 
                 //Toast Msg
-                int cur = PlayerPrefs.GetInt("cur_toast_value");
-                int max = PlayerPrefs.GetInt("max_toast_value");
+                int cur = PlayerPrefs.GetInt(EnumFields.CUR_TOAST_VALUE);
+                int max = PlayerPrefs.GetInt(EnumFields.MAX_TOAST_VALUE);
 
                 if (cur % max == 0)
                 {

@@ -1,3 +1,4 @@
+using App.Enums;
 using App.Scripts.Alert;
 using App.Scripts.Base;
 using App.VO;
@@ -108,14 +109,14 @@ namespace App.Scenes.Home.Images
                 {
                     if(localFile.Length != storedFile.Size)
                     {
-                        return new VOFile { oldImageId = storedFile.Id, info = localFile, operation = "replace" };
+                        return new VOFile { oldImageId = storedFile.Id, info = localFile, operation = EnumFields.REPLACE };
                     }
 
                     return null;
                 }
             }
 
-            return new VOFile { info = localFile, operation = "upload" };
+            return new VOFile { info = localFile, operation = EnumFields.UPLOAD };
         }
 
         void HandleImages(VOError error, VOImage[] images)
@@ -167,7 +168,7 @@ namespace App.Scenes.Home.Images
                     VOFile finalFile = finalFiles[0];
                     if (finalFile.info.Exists)
                     {
-                        if(finalFile.operation == "upload")
+                        if(finalFile.operation == EnumFields.UPLOAD)
                         {
                             Debug.Log("UPLOAD");
                             yield return Timing.WaitUntilDone(ImageService.UploadPhoto(DataManager.curEvent.Id, DataManager.curSet.Id, finalFile.info, UploadHandler));

@@ -29,10 +29,10 @@ namespace App.Scenes.Home.Login
             inputUsername.onSubmit.AddListener(OnSubmitTMProInput);
             inputPassword.onSubmit.AddListener(OnSubmitTMProInput);
 
-            if(PlayerPrefs.GetInt("remember_me") == 1)
+            if(PlayerPrefs.GetInt(EnumFields.REMEMBER_ME) == 1)
             {
-                inputUsername.text = PlayerPrefs.GetString("username");
-                inputPassword.text = PlayerPrefs.GetString("password");
+                inputUsername.text = PlayerPrefs.GetString(EnumFields.USERNAME);
+                inputPassword.text = PlayerPrefs.GetString(EnumFields.PASSWORD);
                 ClickLogin();
             }
             else
