@@ -51,9 +51,9 @@ namespace App.Managers
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(xml);
 
-            XmlNode verionNode = xmlDoc.SelectSingleNode("app/version");
+            XmlNode versionNode = xmlDoc.SelectSingleNode("app/version");
             XmlNode urlNode = xmlDoc.SelectSingleNode("app/url");
-            string version = verionNode?.InnerText;
+            string version = versionNode?.InnerText;
             string url = urlNode?.InnerText;
 
             VOAppInfo appInfo = new VOAppInfo() {

@@ -96,12 +96,12 @@ namespace App.Services
                 }
                 else
                 {
-                    var oldAuth = Newtonsoft.Json.Linq.JObject.Parse(www.downloadHandler.text);
+                    var newAuth = Newtonsoft.Json.Linq.JObject.Parse(www.downloadHandler.text);
 
                     // Tokens are written into the shared auth object, so the caller's retry sends
                     // the new access token.
-                    DataManager.auth.RefreshToken = oldAuth[EnumFields.REFRESH_TOKEN].ToString();
-                    DataManager.auth.AccessToken = oldAuth[EnumFields.ACCESS_TOKEN].ToString();
+                    DataManager.auth.RefreshToken = newAuth[EnumFields.REFRESH_TOKEN].ToString();
+                    DataManager.auth.AccessToken = newAuth[EnumFields.ACCESS_TOKEN].ToString();
                 }
             }
         }

@@ -70,7 +70,7 @@ namespace App.Services
         public static IEnumerator<float> GetImages(string eventId, string setId, Action<VOError, VOImage[]> handler, bool refreshed = false)
         {
             bool tokenExpired = false;
-            VOImage[] Images = null;
+            VOImage[] images = null;
             const string URL_FORMAT = EventService.URL_EVENTS + "/{0}" + "/sets" + "/{1}" + "/photos";
             // For example, event e1 and set s2 give URL_EVENTS/e1/sets/s2/photos.
             string url = string.Format(URL_FORMAT, eventId, setId);
@@ -91,7 +91,7 @@ namespace App.Services
                     try
                     {
                         JObject json = JsonConvert.DeserializeObject<JObject>(www.downloadHandler.text);
-                        Images = json["data"].ToObject<VOImage[]>();
+                        images = json["data"].ToObject<VOImage[]>();
                     }
                     catch
                     {
@@ -122,7 +122,7 @@ namespace App.Services
                 }
                 else
                 {
-                    handler(null, Images);
+                    handler(null, images);
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace App.Services
         }
         #endregion
 
-        #region AUDIT
+        #region FILES
         /// <summary>
         /// Keeps path order and drops non-image paths; an empty array gives an empty list.
         /// </summary>
@@ -271,8 +271,8 @@ namespace App.Services
 
             for (int i = 0; i < paths.Length; i++)
             {
-                var temp = GetImageFile(paths[i]);
-                if (temp != null) list.Add(temp);
+                var file = GetImageFile(paths[i]);
+                if (file != null) list.Add(file);
             }
 
             return list;
