@@ -30,7 +30,6 @@ public class UniformModifier : ProceduralImageModifier
 	/// </summary>
 	public override Vector4 CalculateRadius(Rect imageRect)
 	{
-		float r = radius;
-		return new Vector4(r, r, r, r);
+		return new Vector4(radius, radius, radius, radius);
 	}
 }

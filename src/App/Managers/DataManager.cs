@@ -56,12 +56,10 @@ namespace App.Managers
             string version = versionNode?.InnerText;
             string url = urlNode?.InnerText;
 
-            VOAppInfo appInfo = new VOAppInfo() {
+            return new VOAppInfo() {
                 Version = new Version(version),
                 DownloadLink = url
             };
-
-            return appInfo;
         }
 
         public static void SaveToastValue(int value)

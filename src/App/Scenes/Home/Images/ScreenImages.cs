@@ -66,7 +66,7 @@ namespace App.Scenes.Home.Images
 
         public void ClickBrowse()
         {
-            string path = FileBrowser.OpenSingleFolder("Select Folder", Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures));
+            string path = FileBrowser.OpenSingleFolder("Select Folder", Environment.GetFolderPath(Environment.SpecialFolder.MyPictures));
             if (string.IsNullOrEmpty(path))
             {
                 return;
@@ -128,7 +128,7 @@ namespace App.Scenes.Home.Images
                 return;
             }
 
-            storedImages = images.ToList<VOImage>();
+            storedImages = images.ToList();
 
             UpdateTotalImageCount(storedImages.Count);
             string[] imageFiles = Directory.GetFiles(inputFolder.text);

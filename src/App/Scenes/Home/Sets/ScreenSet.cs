@@ -30,7 +30,7 @@ namespace App.Scenes.Home.Sets
         {
             if (DataManager.appInfo.Version.CompareTo(DataManager.curVersion) > 0)
             {
-                buildIcon.gameObject.SetActive(true);
+                buildIcon.SetActive(true);
             }
 
             inputSortByName.onValueChanged.AddListener(SortList);
